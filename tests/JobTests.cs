@@ -1,0 +1,269 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using Imagine.WebAR;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Animations;
+using UnityEngine.PostProcessing;
+using UnityEngine.UI;
+using Xunit;
+
+public class JobTests
+{
+    readonly StringWriter log = new StringWriter();
+
+    public JobTests()
+    {
+        Host.Reset();
+        Console.SetOut(log);
+    }
+
+    static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
+
+    static Transform Child(string name, Transform parent)
+    {
+        Transform child = new GameObject(name).transform;
+        child.parent = parent;
+        return child;
+    }
+
+    static void Run(int frames, params KeyCode[] keys)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Host.Frame(1 / 60f, keys);
+        }
+    }
+
+    [Fact]
+    public void J2_ThePictureBecomesTheImagesSpriteAndSizesTheContainer()
+    {
+        Image image = Add<Image>("Picture");
+        image.enabled = false;
+        LoadImage loader = image.gameObject.AddComponent<LoadImage>();
+        loader.imageURL = new Uri(AppContext.BaseDirectory).AbsoluteUri;
+        loader.goReference = image.gameObject;
+        loader.rectContainer = image.gameObject.AddComponent<RectTransform>();
+        Run(1);
+        image.gameObject.SendMessage("LoadI", "missing");
+        Run(1);
+        Assert.Contains("missing.jpg", log.ToString());
+        Assert.Null(image.sprite);
+        Assert.False(image.enabled);
+        image.gameObject.SendMessage("LoadI", "picture");
+        Run(1);
+        Assert.Equal(new Rect(0, 0, 40, 30), image.sprite.rect);
+        Assert.Equal(new Vector2(40, 30), loader.rectContainer.sizeDelta);
+        Assert.True(image.enabled);
+    }
+
+    [Fact]
+    public void J3_OnlyTheValueOneChangesASettingAndKRemovesTheVideo()
+    {
+        Camera cam = Add<Camera>("Camera");
+        ControlSettings settings = Add<ControlSettings>("Settings");
+        settings.cam = cam;
+        settings.arCam = cam.gameObject.AddComponent<ARCamera>();
+        settings.iTracker = Add<ImageTracker>("Tracker");
+        settings.fpsDisplay = Add<FPSDisplay>("Fps");
+        settings.fpsDisplay.enabled = false;
+        Run(1);
+        settings.gameObject.SendMessage("SetPP", 0);
+        Assert.False(cam.allowHDR);
+        Assert.Null(settings.GetComponent<PostProcessingBehaviour>());
+        settings.gameObject.SendMessage("SetVideoBG", 1);
+        settings.gameObject.SendMessage("SetPP", 1);
+        settings.gameObject.SendMessage("SetDebug", 1);
+        Assert.Equal(ARCamera.VideoPlaneMode.TEXTURE_PTR, settings.arCam.videoPlaneMode);
+        Assert.True(cam.allowHDR);
+        Assert.IsType<PostProcessingProfile>(settings.GetComponent<PostProcessingBehaviour>().profile);
+        Assert.True(settings.fpsDisplay.enabled);
+        Assert.True(settings.iTracker.trackerSettings.debugMode);
+        Run(1, KeyCode.K);
+        Assert.Equal(ARCamera.VideoPlaneMode.NONE, settings.arCam.videoPlaneMode);
+    }
+
+    [Fact]
+    public void J4_TheOverlayShowsTheSmoothedFrameTimeAtTwoPercentOfTheScreen()
+    {
+        FPSDisplay fps = Add<FPSDisplay>("Fps");
+        fps.enabled = false;
+        Run(1);
+        Assert.Empty(GUI.labels);
+        fps.enabled = true;
+        Run(1);
+        var label = Assert.Single(GUI.labels);
+        Assert.Equal("1.7 ms (600 fps)", label.text);
+        Assert.Equal(Screen.height * 2 / 100, label.style.fontSize);
+    }
+
+    [Fact]
+    public void J5_CaptionsFollowTheCameraAndEnterTurnsOffOnlyItsButton()
+    {
+        Camera cam = Add<Camera>("Camera");
+        EventManager events = Add<EventManager>("Captions");
+        events.pc = events.gameObject.AddComponent<ParentConstraint>();
+        events.captionText = events.gameObject.AddComponent<TMP_Text>();
+        events.captions = new[] { "one", "two", "three" };
+        events.buttons = new[] { Add<Button>("1"), Add<Button>("2"), Add<Button>("3") };
+        Run(1);
+        cam.transform.position = new Vector3(1, 2, 3);
+        Run(1);
+        Assert.Equal(new Vector3(1, 2, 3), events.transform.position);
+        events.gameObject.SendMessage("Enter", 1);
+        Assert.Equal("two", events.captionText.text);
+        Assert.Equal(new[] { true, false, true }, events.buttons.Select(button => button.interactable));
+        events.gameObject.SendMessage("FreezeAllButtons");
+        Assert.All(events.buttons, button => Assert.False(button.interactable));
+    }
+
+    [Fact]
+    public void J6_AFoundMarkerPlaysMainAndSetsSkyboxAndAmbientLight()
+    {
+        MarkerManager marker = Add<MarkerManager>("Marker");
+        Transform model = Child("Model", marker.transform);
+        Animator animator = Child("Animated", Child("Content", model)).gameObject.AddComponent<Animator>();
+        Transform environment = Child("Environment", model);
+        Material sky = new Material();
+        Child("Skybox", environment).gameObject.AddComponent<MeshRenderer>().material = sky;
+        Material envColor = new Material();
+        envColor.SetColor("_EmissionColor", new Color(0.2f, 0.3f, 0.4f, 1));
+        Child("EnvColor", environment).gameObject.AddComponent<MeshRenderer>().material = envColor;
+        Run(1);
+        marker.MarkerFound();
+        Assert.Equal("Main", animator.playing);
+        Assert.Same(sky, RenderSettings.skybox);
+        Assert.Equal(new Color(0.2f, 0.3f, 0.4f, 1), RenderSettings.ambientLight);
+    }
+
+    [Fact]
+    public void J7_TheTargetGlidesToThePositionWithTheYawSlideThenSnapsAndMirrorsActiveState()
+    {
+        MatchPosition match = Add<MatchPosition>("Tracked");
+        match.targetObject = new GameObject("Target");
+        match.transform.position = new Vector3(1, 0, 0);
+        match.transform.localEulerAngles = new Vector3(0, 350, 0);
+        Run(5);
+        Assert.InRange(match.targetObject.transform.position.x, 0.01f, 0.7f);
+        Run(60);
+        Assert.Equal(0.8f, match.targetObject.transform.position.x, 4);
+        match.gameObject.SetActive(false);
+        Assert.False(match.targetObject.activeSelf);
+        match.gameObject.SetActive(true);
+        Assert.True(match.targetObject.activeSelf);
+    }
+
+    [Fact]
+    public void J7_MovesWithinTheThresholdAreIgnored()
+    {
+        MatchPosition match = Add<MatchPosition>("Tracked");
+        match.targetObject = new GameObject("Target");
+        match.transform.position = new Vector3(0.01f, 0, 0);
+        Run(90);
+        Assert.Equal(0, match.targetObject.transform.position.x);
+    }
+
+    [Fact]
+    public void J8_TurnsTowardTheCameraByEasingTimesDeltaTimeOverDuration()
+    {
+        Add<Camera>("Camera").transform.position = new Vector3(10, 0, 0);
+        LookAtTargetWithEasing look = Add<LookAtTargetWithEasing>("Look");
+        look.easingRange = new Vector2(0.5f, 0.5f);
+        Run(1);
+        Assert.Equal(90 * 0.5f / 60, look.transform.rotation.eulerAngles.y, 3);
+    }
+
+    [Fact]
+    public void J9_MovesAlongItsDirectionAtSpeedPerSecond()
+    {
+        Mover mover = Add<Mover>("Mover");
+        mover.direction = new Vector3(1, 0, 0);
+        mover.speed = 2;
+        Run(60);
+        Assert.Equal(2, mover.transform.localPosition.x, 3);
+    }
+
+    [Fact]
+    public void J10_SpawnsAClonePerMaxTimeDestroysItAfterTwoSecondsAndStopsOnDesInitialize()
+    {
+        Spawner spawner = Add<Spawner>("Spawner");
+        spawner.transform.localEulerAngles = new Vector3(0, 90, 0);
+        GameObject prefab = new GameObject("Fish");
+        prefab.AddComponent<Mover>().enabled = false;
+        spawner.objectsToSpawn = new[] { prefab };
+        spawner.SpawningPoints = new[] { Child("Point", null) };
+        spawner.SpawningPoints[0].position = new Vector3(3, 0, 0);
+        spawner.initRotation = new Vector3(0, 45, 0);
+        spawner.objectScale = 0.5f;
+        spawner.Initialize();
+        Run(40);
+        Transform fish = Assert.Single(spawner.transform.Cast<Transform>());
+        Assert.Equal(3, fish.position.x, 4);
+        Assert.Equal(45, fish.rotation.eulerAngles.y, 3);
+        Assert.Equal(0.5f, fish.localScale.x);
+        Assert.True(fish.GetComponent<Mover>().enabled);
+        spawner.DesInitialize();
+        Run(60);
+        Assert.Single(spawner.transform.Cast<Transform>());
+        Run(60);
+        Assert.Empty(spawner.transform);
+    }
+
+    [Fact]
+    public void J11_SetsLightFogGravityAndAProbeOfTheSkyboxTexture()
+    {
+        SceneManager scene = Add<SceneManager>("Scene");
+        scene.environmentColor = new Color(0.1f, 0.2f, 0.3f, 1);
+        scene.fogEnable = true;
+        scene.fogEnd = 50;
+        scene.physicOrientation = new Vector3(0, -1.62f, 0);
+        scene.skyboxTexture = new Texture2D(8, 8);
+        Run(1);
+        Assert.Equal(scene.environmentColor, RenderSettings.ambientLight);
+        Assert.True(RenderSettings.fog);
+        Assert.Equal(50, RenderSettings.fogEndDistance);
+        Assert.Equal(new Vector3(0, -1.62f, 0), Physics.gravity);
+        ReflectionProbe probe = scene.transform.GetChild(0).GetComponent<ReflectionProbe>();
+        Assert.Equal(new Vector3(10, 10, 10), probe.size);
+        Assert.Equal(UnityEngine.Rendering.ReflectionProbeMode.Custom, probe.mode);
+        Assert.Same(scene.skyboxTexture, probe.customBakedTexture);
+    }
+
+    [Fact]
+    public void J11_NoSkyboxTextureMeansNoProbe()
+    {
+        SceneManager scene = Add<SceneManager>("Scene");
+        Run(1);
+        Assert.Empty(scene.transform);
+        Assert.False(RenderSettings.fog);
+    }
+
+    [Fact]
+    public void J12_AColliderEnteringTheTriggerSetsTheClothWind()
+    {
+        SetCloth trigger = Add<SetCloth>("Trigger");
+        trigger.cloth = Add<Cloth>("Flag");
+        trigger.externalAcceleration = new Vector3(2, 0, 1);
+        Run(1);
+        trigger.gameObject.SendMessage("OnTriggerEnter", Add<Collider>("Ball"));
+        Assert.Equal(new Vector3(2, 0, 1), trigger.cloth.externalAcceleration);
+    }
+
+    [Fact]
+    public void J14_TheUpArrowSpinsTheWheelAndTheMotionAmountIsClamped()
+    {
+        Rigidbody body = Add<Rigidbody>("Wheel");
+        ExampleWheelController wheel = body.gameObject.AddComponent<ExampleWheelController>();
+        wheel.acceleration = 60;
+        Material motion = (wheel.motionVectorRenderer = Add<MeshRenderer>("Motion")).material = new Material();
+        Run(1);
+        Run(10, KeyCode.UpArrow);
+        Assert.Equal(0.1f, motion.GetFloat(Shader.PropertyToID("_MotionAmount")), 4);
+        Run(120, KeyCode.UpArrow);
+        Assert.Equal(-100, body.angularVelocity.x, 3);
+        Assert.Equal(0.25f, motion.GetFloat(Shader.PropertyToID("_MotionAmount")));
+    }
+}
