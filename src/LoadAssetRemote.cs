@@ -66,7 +66,7 @@ public class LoadAssetRemote : MonoBehaviour
         // The full URL is base + name + ".gzip". The base must already end with a separator.
         string bundleURL = bundleUrl + assetName + ".gzip";
         Debug.Log(bundleURL);
-        using (web = new WWW(bundleURL))
+        using (WWW web = new WWW(bundleURL))
         {
             yield return web;
 

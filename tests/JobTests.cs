@@ -39,6 +39,42 @@ public class JobTests
     }
 
     [Fact]
+    public void J1_BundlesGetMarkersInCallOrderAndTheTrackerStartsWhenAllHaveLoaded()
+    {
+        string dir = Directory.CreateTempSubdirectory().FullName + "/";
+        foreach (string name in new[] { "chapel", "church" })
+        {
+            using (GZipStream gzip = new GZipStream(File.Create(dir + name + ".gzip"), CompressionLevel.Fastest))
+            {
+                gzip.Write(Encoding.UTF8.GetBytes(name + "\n"));
+            }
+        }
+        ImageTracker tracker = Add<ImageTracker>("ImageTracker");
+        tracker.gameObject.SetActive(false);
+        LoadAssetRemote loader = Add<LoadAssetRemote>("Loader");
+        loader.buildURL = new Uri(dir).AbsoluteUri;
+        loader.targetParent = new GameObject("Targets").transform;
+        loader.imageTracker = tracker.gameObject;
+        loader.textInitGO = new GameObject("Init text");
+        loader.gameObject.AddComponent<LaunchLoad>().launchAssetRemote = loader;
+        loader.gameObject.SendMessage("LoadM", "chapel");
+        Run(1);
+        Assert.False(tracker.gameObject.activeSelf);
+        Run(1);
+        Assert.Equal(new[] { "marker", "marker2" }, tracker.imageTargets.Select(target => target.id));
+        Assert.Equal("Container1", tracker.imageTargets[1].transform.name);
+        Assert.Same(loader.targetParent, tracker.imageTargets[1].transform.parent);
+        Assert.Equal(new[] { "chapel(Clone)", "church(Clone)" }, tracker.imageTargets.Select(target => target.transform.GetChild(0).name));
+        Assert.True(tracker.gameObject.activeSelf);
+        Assert.False(loader.textInitGO.activeSelf);
+        Assert.Contains("Tracking marker, marker2", log.ToString());
+        loader.LoadM("missing");
+        Run(1);
+        Assert.Contains("Failed to download AssetBundle!", log.ToString());
+        Assert.Equal(2, tracker.imageTargets.Count);
+    }
+
+    [Fact]
     public void J2_ThePictureBecomesTheImagesSpriteAndSizesTheContainer()
     {
         Image image = Add<Image>("Picture");
