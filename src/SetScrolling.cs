@@ -14,10 +14,12 @@ public class SetScrolling : MonoBehaviour {
 	
     public void Initialize()
     {
+        enabled = true;
     }
 
     public void Desinitialize()
     {
+        enabled = false;
     }
 
 	// Update is called once per frame

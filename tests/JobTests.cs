@@ -289,6 +289,23 @@ public class JobTests
     }
 
     [Fact]
+    public void J13_TheTextureScrollsOneTileInTwoSecondsAtHalfSpeedUntilDesinitialized()
+    {
+        SetScrolling scrolling = Add<SetScrolling>("Water");
+        Material water = scrolling.gameObject.AddComponent<MeshRenderer>().material = new Material();
+        scrolling.gameObjectToChange = scrolling.gameObject;
+        scrolling.ScrollSpeed = new Vector2(0.5f, 0);
+        Run(120);
+        Assert.Equal(1, water.GetTextureOffset("_MainTex").x, 3);
+        scrolling.Desinitialize();
+        Run(60);
+        Assert.Equal(1, water.GetTextureOffset("_MainTex").x, 3);
+        scrolling.Initialize();
+        Run(60);
+        Assert.Equal(2, water.GetTextureOffset("_MainTex").x, 3);
+    }
+
+    [Fact]
     public void J14_TheUpArrowSpinsTheWheelAndTheMotionAmountIsClamped()
     {
         Rigidbody body = Add<Rigidbody>("Wheel");
