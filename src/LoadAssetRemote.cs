@@ -23,7 +23,6 @@ public class LoadAssetRemote : MonoBehaviour
     public GameObject canvas;
 
     public bool isLocal;
-    private WWW web;
 
     // Start is called before the first frame update
     void Start()

@@ -23,7 +23,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject copy = Copy((GameObject)original, original.name + "(Clone)", null);
+            GameObject copy = (GameObject)Instantiate(original);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             return copy;
