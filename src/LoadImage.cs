@@ -64,5 +64,6 @@ public class LoadImage : MonoBehaviour
                 rectContainer.sizeDelta = new Vector2(50, 50);
             }
         }
+        www.Dispose();
     }
 }

@@ -56,9 +56,13 @@ public class MatchPosition : MonoBehaviour
             {
                 slider.x = (anglesToSlide.y-360) * slideAmount;  
             }
+            if (!slidePosition)
+            {
+                slider = Vector3.zero;
+            }
             // Movements within changeThreshold are ignored, which keeps tracking jitter from
             // moving the target.
-            if (Vector3.Distance(transform.localToWorldMatrix.GetPosition(), targetObject.transform.localToWorldMatrix.GetPosition()) > changeThreshold)
+            if (Vector3.Distance(transform.localToWorldMatrix.GetPosition() + slider, targetObject.transform.localToWorldMatrix.GetPosition()) > changeThreshold)
             {
                 // The timer restarts only when a move begins. Continued movement updates the goal
                 // but not the start time.
@@ -83,6 +87,10 @@ public class MatchPosition : MonoBehaviour
                 _dirty = false;
                 // Once the duration has elapsed, the target snaps exactly onto the goal position.
                 targetObject.transform.position = _targetPosition;
+            }
+            if (matchRotation)
+            {
+                targetObject.transform.rotation = transform.rotation;
             }
         }
     }

@@ -76,7 +76,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly string url;
@@ -114,6 +114,11 @@ namespace UnityEngine.Networking
                 error = e.GetBaseException().Message;
             }
             return this;
+        }
+
+        public void Dispose()
+        {
+            downloadHandler = null;
         }
     }
 

@@ -200,6 +200,12 @@ public class JobTests
         match.transform.position = new Vector3(0.01f, 0, 0);
         Run(90);
         Assert.Equal(0, match.targetObject.transform.position.x);
+        match.transform.localEulerAngles = new Vector3(0, 350, 0);
+        match.transform.position = new Vector3(1, 0, 0);
+        Run(90);
+        match.transform.position = new Vector3(1.01f, 0, 0);
+        Run(90);
+        Assert.Equal(0.8f, match.targetObject.transform.position.x, 4);
     }
 
     [Fact]
