@@ -23,7 +23,6 @@ public class LoadImage : MonoBehaviour
     {
         // create a 'Texture2D' for the profileImg (Image)
         UnityWebRequest www = UnityWebRequestTexture.GetTexture(url);
-        DownloadHandler handler = www.downloadHandler;
 
         yield return www.SendWebRequest();
 
@@ -40,9 +39,8 @@ public class LoadImage : MonoBehaviour
             Texture2D newTxt = DownloadHandlerTexture.GetContent(www);
 
             // Create a sprite by using the found image, add the sprite into Image
-            Sprite profileSprite = null;
             // The sprite spans the whole texture, with its pivot at the bottom-left corner.
-            profileSprite = Sprite.Create(newTxt, new Rect(0.0f,
+            Sprite profileSprite = Sprite.Create(newTxt, new Rect(0.0f,
                                                            0.0f,
                                                            newTxt.width,
                                                            newTxt.height),

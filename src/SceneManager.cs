@@ -3,7 +3,7 @@ using UnityEngine;
 public class SceneManager : MonoBehaviour
 {
     public Vector3 physicOrientation = new Vector3(0,-9.81f,0);
-    [ColorUsageAttribute(true,true)]
+    [ColorUsage(true,true)]
     public Color environmentColor;
 
     public bool fogEnable;
@@ -54,6 +54,6 @@ public class SceneManager : MonoBehaviour
         
 
         // The default value is standard downward gravity of 9.81.
-        Physics.gravity = new Vector3(physicOrientation.x,physicOrientation.y,physicOrientation.z);
+        Physics.gravity = physicOrientation;
     }
 }

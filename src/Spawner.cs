@@ -38,7 +38,7 @@ public class Spawner : MonoBehaviour {
                 currentTime = 0f;
                 // Integer Random.Range excludes the upper bound. Both arrays must be non-empty.
                 SpawnPosition = SpawningPoints[Random.Range(0, SpawningPoints.Length)].position;
-                GameObject spawnedObject = (GameObject)Instantiate(objectsToSpawn[Random.Range(0, objectsToSpawn.Length)], SpawnPosition, Quaternion.identity);
+                GameObject spawnedObject = Instantiate(objectsToSpawn[Random.Range(0, objectsToSpawn.Length)], SpawnPosition, Quaternion.identity);
                 // Rotation is set while there is no parent, so initRotation acts as a world
                 // rotation. Parenting keeps that world pose. Scale is set after parenting, so it
                 // is relative to the spawner.

@@ -21,12 +21,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Copy((GameObject)original, original.name + "(Clone)", null);
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             GameObject copy = (GameObject)Instantiate(original);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
-            return copy;
+            return (T)(Object)copy;
         }
 
         static GameObject Copy(GameObject original, string name, Transform parent)
