@@ -409,6 +409,7 @@ namespace UnityEngine
     public struct Color(float r, float g, float b, float a)
     {
         public float r = r, g = g, b = b, a = a;
+        public static Color white => new Color(1, 1, 1, 1);
 
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
