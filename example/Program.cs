@@ -85,18 +85,18 @@ Material motion = (wheel.motionVectorRenderer = wheel.gameObject.AddComponent<Me
 
 Run(0.5f);
 ReflectionProbe probe = sceneSettings.transform.GetChild(0).GetComponent<ReflectionProbe>();
-Console.WriteLine($"J11 ambient {RenderSettings.ambientLight}, fog {RenderSettings.fog} {RenderSettings.fogStartDistance}-{RenderSettings.fogEndDistance}, probe {probe.size} {probe.mode}, gravity {Physics.gravity}");
-Console.WriteLine($"J1 {string.Join(", ", tracker.imageTargets.Select(t => $"{t.id}: {t.transform.name}/{t.transform.GetChild(0).name}"))}, tracker on {tracker.gameObject.activeSelf}, init text {loader.textInitGO.activeSelf}");
+Console.WriteLine($"ambient {RenderSettings.ambientLight}, fog {RenderSettings.fog} {RenderSettings.fogStartDistance}-{RenderSettings.fogEndDistance}, probe {probe.size} {probe.mode}, gravity {Physics.gravity}");
+Console.WriteLine($"{string.Join(", ", tracker.imageTargets.Select(t => $"{t.id}: {t.transform.name}/{t.transform.GetChild(0).name}"))}, tracker on {tracker.gameObject.activeSelf}, init text {loader.textInitGO.activeSelf}");
 
 image.gameObject.SendMessage("LoadI", "picture");
 settings.gameObject.SendMessage("SetVideoBG", 1);
 settings.gameObject.SendMessage("SetPP", 1);
 settings.gameObject.SendMessage("SetDebug", 1);
 Run(0.1f);
-Console.WriteLine($"J2 sprite {image.sprite.rect.width}x{image.sprite.rect.height}, container {loadImage.rectContainer.sizeDelta.x}x{loadImage.rectContainer.sizeDelta.y}, shown {image.enabled}");
-Console.WriteLine($"J3 video {settings.arCam.videoPlaneMode}, HDR {cam.allowHDR}, post-processing {settings.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile.name}, debug {tracker.trackerSettings.debugMode}");
+Console.WriteLine($"sprite {image.sprite.rect.width}x{image.sprite.rect.height}, container {loadImage.rectContainer.sizeDelta.x}x{loadImage.rectContainer.sizeDelta.y}, shown {image.enabled}");
+Console.WriteLine($"video {settings.arCam.videoPlaneMode}, HDR {cam.allowHDR}, post-processing {settings.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile.name}, debug {tracker.trackerSettings.debugMode}");
 Run(0.1f, KeyCode.K);
-Console.WriteLine($"J3 K: video {settings.arCam.videoPlaneMode}; J4 overlay \"{GUI.labels[0].text}\", font {GUI.labels[0].style.fontSize}");
+Console.WriteLine($"K: video {settings.arCam.videoPlaneMode}; overlay \"{GUI.labels[0].text}\", font {GUI.labels[0].style.fontSize}");
 
 cam.transform.position = new Vector3(0, 1.6f, -2);
 events.gameObject.SendMessage("Enter", 1);
@@ -106,11 +106,11 @@ match.transform.localEulerAngles = new Vector3(0, 350, 0);
 spawner.Initialize();
 windZone.gameObject.SendMessage("OnTriggerEnter", Add<Collider>("Visitor"));
 Run(2, KeyCode.UpArrow);
-Console.WriteLine($"J5 \"{events.captionText.text}\", buttons {string.Join(" ", events.buttons.Select(b => b.interactable))}, at {events.transform.position}");
-Console.WriteLine($"J6 plays {animator.playing}, skybox {RenderSettings.skybox.name}, ambient {RenderSettings.ambientLight}");
-Console.WriteLine($"J7 follower {match.targetObject.transform.position}; J8 signpost yaw {look.transform.rotation.eulerAngles.y:F1}; J9 cloud {cloud.transform.localPosition}");
-Console.WriteLine($"J10 {spawner.transform.Cast<Transform>().Count()} birds at yaw {spawner.transform.GetChild(0).rotation.eulerAngles.y:F0}; J12 wind {windZone.cloth.externalAcceleration}");
-Console.WriteLine($"J13 offset {water.GetTextureOffset("_MainTex").x:F2} at {Time.time:F1} s; J14 motion {motion.GetFloat(Shader.PropertyToID("_MotionAmount")):F2}");
+Console.WriteLine($"caption \"{events.captionText.text}\", buttons {string.Join(" ", events.buttons.Select(b => b.interactable))}, at {events.transform.position}");
+Console.WriteLine($"plays {animator.playing}, skybox {RenderSettings.skybox.name}, ambient {RenderSettings.ambientLight}");
+Console.WriteLine($"follower {match.targetObject.transform.position}; signpost yaw {look.transform.rotation.eulerAngles.y:F1}; cloud {cloud.transform.localPosition}");
+Console.WriteLine($"{spawner.transform.Cast<Transform>().Count()} birds at yaw {spawner.transform.GetChild(0).rotation.eulerAngles.y:F0}; wind {windZone.cloth.externalAcceleration}");
+Console.WriteLine($"offset {water.GetTextureOffset("_MainTex").x:F2} at {Time.time:F1} s; motion {motion.GetFloat(Shader.PropertyToID("_MotionAmount")):F2}");
 
 static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
 

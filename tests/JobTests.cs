@@ -39,7 +39,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_BundlesGetMarkersInCallOrderAndTheTrackerStartsWhenAllHaveLoaded()
+    public void BundlesGetMarkersInCallOrderAndTheTrackerStartsWhenAllHaveLoaded()
     {
         string dir = Directory.CreateTempSubdirectory().FullName + "/";
         foreach (string name in new[] { "chapel", "church" })
@@ -75,7 +75,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_ThePictureBecomesTheImagesSpriteAndSizesTheContainer()
+    public void ThePictureBecomesTheImagesSpriteAndSizesTheContainer()
     {
         Image image = Add<Image>("Picture");
         image.enabled = false;
@@ -97,7 +97,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_OnlyTheValueOneChangesASettingAndKRemovesTheVideo()
+    public void OnlyTheValueOneChangesASettingAndKRemovesTheVideo()
     {
         Camera cam = Add<Camera>("Camera");
         ControlSettings settings = Add<ControlSettings>("Settings");
@@ -123,7 +123,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_TheOverlayShowsTheSmoothedFrameTimeAtTwoPercentOfTheScreen()
+    public void TheOverlayShowsTheSmoothedFrameTimeAtTwoPercentOfTheScreen()
     {
         FPSDisplay fps = Add<FPSDisplay>("Fps");
         fps.enabled = false;
@@ -137,7 +137,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_CaptionsFollowTheCameraAndEnterTurnsOffOnlyItsButton()
+    public void CaptionsFollowTheCameraAndEnterTurnsOffOnlyItsButton()
     {
         Camera cam = Add<Camera>("Camera");
         EventManager events = Add<EventManager>("Captions");
@@ -157,7 +157,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_AFoundMarkerPlaysMainAndSetsSkyboxAndAmbientLight()
+    public void AFoundMarkerPlaysMainAndSetsSkyboxAndAmbientLight()
     {
         MarkerManager marker = Add<MarkerManager>("Marker");
         Transform model = Child("Model", marker.transform);
@@ -176,7 +176,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_TheTargetGlidesToThePositionWithTheYawSlideThenSnapsAndMirrorsActiveState()
+    public void TheTargetGlidesToThePositionWithTheYawSlideThenSnapsAndMirrorsActiveState()
     {
         MatchPosition match = Add<MatchPosition>("Tracked");
         match.targetObject = new GameObject("Target");
@@ -193,7 +193,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_MovesWithinTheThresholdAreIgnored()
+    public void MovesWithinTheThresholdAreIgnored()
     {
         MatchPosition match = Add<MatchPosition>("Tracked");
         match.targetObject = new GameObject("Target");
@@ -209,7 +209,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_TurnsTowardTheCameraByEasingTimesDeltaTimeOverDuration()
+    public void TurnsTowardTheCameraByEasingTimesDeltaTimeOverDuration()
     {
         Add<Camera>("Camera").transform.position = new Vector3(10, 0, 0);
         LookAtTargetWithEasing look = Add<LookAtTargetWithEasing>("Look");
@@ -219,7 +219,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_MovesAlongItsDirectionAtSpeedPerSecond()
+    public void MovesAlongItsDirectionAtSpeedPerSecond()
     {
         Mover mover = Add<Mover>("Mover");
         mover.direction = new Vector3(1, 0, 0);
@@ -229,7 +229,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_SpawnsAClonePerMaxTimeDestroysItAfterTwoSecondsAndStopsOnDesInitialize()
+    public void SpawnsAClonePerMaxTimeDestroysItAfterTwoSecondsAndStopsOnDesInitialize()
     {
         Spawner spawner = Add<Spawner>("Spawner");
         spawner.transform.localEulerAngles = new Vector3(0, 90, 0);
@@ -255,7 +255,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_SetsLightFogGravityAndAProbeOfTheSkyboxTexture()
+    public void SetsLightFogGravityAndAProbeOfTheSkyboxTexture()
     {
         SceneManager scene = Add<SceneManager>("Scene");
         scene.environmentColor = new Color(0.1f, 0.2f, 0.3f, 1);
@@ -275,7 +275,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_NoSkyboxTextureMeansNoProbe()
+    public void NoSkyboxTextureMeansNoProbe()
     {
         SceneManager scene = Add<SceneManager>("Scene");
         Run(1);
@@ -284,7 +284,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_AColliderEnteringTheTriggerSetsTheClothWind()
+    public void AColliderEnteringTheTriggerSetsTheClothWind()
     {
         SetCloth trigger = Add<SetCloth>("Trigger");
         trigger.cloth = Add<Cloth>("Flag");
@@ -295,7 +295,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_TheTextureScrollsOneTileInTwoSecondsAtHalfSpeedUntilDesinitialized()
+    public void TheTextureScrollsOneTileInTwoSecondsAtHalfSpeedUntilDesinitialized()
     {
         SetScrolling scrolling = Add<SetScrolling>("Water");
         Material water = scrolling.gameObject.AddComponent<MeshRenderer>().material = new Material();
@@ -312,7 +312,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_TheUpArrowSpinsTheWheelAndTheMotionAmountIsClamped()
+    public void TheUpArrowSpinsTheWheelAndTheMotionAmountIsClamped()
     {
         Rigidbody body = Add<Rigidbody>("Wheel");
         ExampleWheelController wheel = body.gameObject.AddComponent<ExampleWheelController>();
